@@ -204,6 +204,37 @@ namespace MyAddin1
             return button;
         }
 
+        /// <summary>Implements the OnConnection method of the IDTExtensibility2 interface.
+        /// Receives notification that the Add-in is being loaded.</summary>
+        /// <param term='application'>Root object of the host application.</param>
+        /// <param term='connectMode'>Describes how the Add-in is being loaded.</param>
+        /// <param term='addInInst'>Object representing this Add-in.</param>
+        /// <param term='custom'>Array of parameters that are host application specific.</param>
+        public void OnConnection(object application, Extensibility.ext_ConnectMode connectMode, object addInInst, ref Array custom)
+        {
+            SetApplicationFields(application);
+
+            if (wordApp != null)
+            {
+                toolBar = AddWordToolbar(wordApp, CmdBarName);
+            }
+            else if (excelApp != null)
+            {
+                toolBar = AddExcelToolbar(excelApp, CmdBarName);
+            }
+            else if (powerPointApp != null)
+            {
+                toolBar = AddPowerPointToolbar(powerPointApp, CmdBarName);
+            }
+
+            toolbarBtns[PrintBtnIndx] = MakeANewButton(toolBar, MsoButtonStyle.msoButtonIconAndCaption,
+                PrintBtnCaption, PrintBtnTooltip, null, null, 4, btnPrint_Click);
+            toolbarBtns[PrnSettingsBtnIndx] = MakeANewButton(toolBar, MsoButtonStyle.msoButtonIconAndCaption,
+                PrnSettingsBtnCaption, PrnSettingsBtnTooltip, null, null, 548, btnPrnSettings_Click);
+            toolbarBtns[StartBtnIndx] = MakeANewButton(toolBar, MsoButtonStyle.msoButtonIconAndCaption,
+                StartBtnCaption, StartBtnTooltip, null, null, 186, btnStart_Click);
+        }
+
 
 
         /// <summary>Implements the OnDisconnection method of the IDTExtensibility2 interface.

@@ -1,0 +1,70 @@
+// The hosts' part, and no more: starts the Office stand-in (word, excel or powerpoint) with the named
+// documents open, connects the add-in as Office does, lists its toolbar and clicks the buttons named after
+// --click, in order. "setup URL" runs the setup's custom action as Windows Installer would.
+using System;
+using System.Collections;
+using System.Configuration.Install;
+using System.Linq;
+using Extensibility;
+using Microsoft.Office.Core;
+
+static class Program
+{
+    static int Main(string[] args)
+    {
+        if (args.Length == 2 && args[0] == "setup")
+        {
+            SetupActions.PolicyInstaller installer = new SetupActions.PolicyInstaller();
+            installer.Context = new InstallContext(null, new[] { "custassembly=" + args[1] });
+            installer.Install(new Hashtable());
+            Console.WriteLine("FullTrust granted to " + args[1]);
+            return 0;
+        }
+
+        int click = Array.IndexOf(args, "--click");
+        string[] documents = args.Skip(1).Take((click < 0 ? args.Length : click) - 1).ToArray();
+        string[] buttons = args.Skip(click < 0 ? args.Length : click + 1).ToArray();
+        object application;
+        CommandBars commandBars;
+        switch (args.FirstOrDefault())
+        {
+            case "word":
+                Microsoft.Office.Interop.Word.Application word = new Microsoft.Office.Interop.Word.Application();
+                Array.ForEach(documents, document => word.Documents.Open(document));
+                application = word;
+                commandBars = word.CommandBars;
+                break;
+            case "excel":
+                Microsoft.Office.Interop.Excel.Application excel = new Microsoft.Office.Interop.Excel.Application();
+                Array.ForEach(documents, document => excel.Workbooks.Open(document));
+                application = excel;
+                commandBars = excel.CommandBars;
+                break;
+            case "powerpoint":
+                Microsoft.Office.Interop.PowerPoint.Application powerPoint = new Microsoft.Office.Interop.PowerPoint.Application();
+                Array.ForEach(documents, document => powerPoint.Presentations.Open(document));
+                application = powerPoint;
+                commandBars = powerPoint.CommandBars;
+                break;
+            default:
+                Console.Error.WriteLine("usage: Example.exe word|excel|powerpoint [DOCUMENT...] [--click BUTTON...]\n" +
+                    "       Example.exe setup URL");
+                return 2;
+        }
+
+        IDTExtensibility2 addIn = new MyAddin1.Connect();
+        Array custom = new object[0];
+        addIn.OnConnection(application, ext_ConnectMode.ext_cm_Startup, addIn, ref custom);
+
+        CommandBar toolbar = commandBars["Black Ice P2E Toolbar"];
+        Console.WriteLine(toolbar.Name + ":");
+        foreach (CommandBarControl control in toolbar.Controls)
+            Console.WriteLine("  " + control.Caption);
+        foreach (string caption in buttons)
+        {
+            Console.WriteLine("Clicking " + caption);
+            ((CommandBarButton)toolbar.Controls[caption]).Execute();
+        }
+        return 0;
+    }
+}

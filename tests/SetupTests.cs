@@ -1,0 +1,31 @@
+using System;
+using System.Collections;
+using System.Configuration.Install;
+using System.IO;
+using System.Linq;
+using System.Security;
+using Xunit;
+
+public class SetupTests
+{
+    [Fact]
+    public void InstallAddsTheOfficeAddInCodeGroupWithFullTrustForTheUrlToTheUserPolicy()
+    {
+        string config = Path.Combine(Path.GetTempPath(), "p2e-" + Guid.NewGuid());
+        string policy = Path.Combine(config, "mono", "security.config");
+        Directory.CreateDirectory(Path.GetDirectoryName(policy));
+        File.Copy(Path.Combine(Path.GetDirectoryName(typeof(SetupTests).Assembly.Location), "security.config"), policy);
+        Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", config);
+        const string url = "file:///opt/print2email/officeaddin.dll";
+
+        var installer = new SetupActions.PolicyInstaller { Context = new InstallContext(null, new[] { "custassembly=" + url }) };
+        installer.Install(new Hashtable());
+
+        SecurityElement allCode = SecurityElement.FromString(File.ReadAllText(policy)).SearchForChildByTag("CodeGroup");
+        SecurityElement group = allCode.Children.Cast<SecurityElement>().Single(child => child.Attribute("Name") == "OfficeAddIn");
+        Assert.Equal(url, group.SearchForChildByTag("IMembershipCondition").Attribute("Url"));
+        Assert.Equal("FullTrust", group.SearchForChildByTag("PermissionSet").Attribute("Name"));
+        Assert.Equal("true", group.SearchForChildByTag("PermissionSet").Attribute("Unrestricted"));
+        Directory.Delete(config, true);
+    }
+}
