@@ -4,14 +4,17 @@
 # "Print2Email" (driver from stubs/Print2Email.ppd) and "UserPrinter", the user's own printer (default).
 set -euo pipefail
 cd "$(dirname "$0")"
-if ! command -v mono >/dev/null || ! command -v cupsd >/dev/null || ! command -v xvfb-run >/dev/null \
-    || [ ! -e /usr/include/cups/cups.h ] || ! ls /usr/lib/libgdiplus.so* >/dev/null 2>&1; then
+packages="mono-complete libgdiplus xvfb xauth cups libcups2-dev"
+if ! dpkg -s $packages >/dev/null 2>&1; then
   apt-get update -q
-  DEBIAN_FRONTEND=noninteractive apt-get install -y -q mono-complete libgdiplus xvfb xauth cups libcups2-dev
+  DEBIAN_FRONTEND=noninteractive apt-get install -y -q $packages
 fi
-grep -q '^FileDevice Yes' /etc/cups/cups-files.conf || echo 'FileDevice Yes' >> /etc/cups/cups-files.conf
+if ! grep -q '^FileDevice Yes' /etc/cups/cups-files.conf; then
+  echo 'FileDevice Yes' >> /etc/cups/cups-files.conf
+  if pkill -x cupsd; then while pgrep -x cupsd >/dev/null; do sleep 0.2; done; fi
+fi
 pgrep -x cupsd >/dev/null || cupsd
-for i in $(seq 50); do lpstat -r >/dev/null 2>&1 && break; sleep 0.2; done
+for i in $(seq 50); do lpstat -r | grep -qx "scheduler is running" && break; sleep 0.2; done
 lpadmin -p Print2Email -E -v file:///dev/null -P stubs/Print2Email.ppd
 lpadmin -p UserPrinter -E -v file:///dev/null -m raw
 lpadmin -d UserPrinter

@@ -27,17 +27,17 @@ public class InteropTests : IConnectionPointContainer, IConnectionPoint
         Assert.Equal(new[] { 7 }, unadvised);
     }
 
-    public void FindConnectionPoint(ref Guid riid, out IConnectionPoint ppCP) => ppCP = this;
+    void IConnectionPointContainer.FindConnectionPoint(ref Guid riid, out IConnectionPoint ppCP) => ppCP = this;
 
-    public void Unadvise(int dwCookie) => unadvised.Add(dwCookie);
+    void IConnectionPoint.Unadvise(int dwCookie) => unadvised.Add(dwCookie);
 
-    public void EnumConnectionPoints(out IEnumConnectionPoints ppEnum) => throw new NotSupportedException();
+    void IConnectionPointContainer.EnumConnectionPoints(out IEnumConnectionPoints ppEnum) => throw new NotSupportedException();
 
-    public void GetConnectionInterface(out Guid pIID) => throw new NotSupportedException();
+    void IConnectionPoint.GetConnectionInterface(out Guid pIID) => throw new NotSupportedException();
 
-    public void GetConnectionPointContainer(out IConnectionPointContainer ppCPC) => throw new NotSupportedException();
+    void IConnectionPoint.GetConnectionPointContainer(out IConnectionPointContainer ppCPC) => throw new NotSupportedException();
 
-    public void Advise(object pUnkSink, out int pdwCookie) => throw new NotSupportedException();
+    void IConnectionPoint.Advise(object pUnkSink, out int pdwCookie) => throw new NotSupportedException();
 
-    public void EnumConnections(out IEnumConnections ppEnum) => throw new NotSupportedException();
+    void IConnectionPoint.EnumConnections(out IEnumConnections ppEnum) => throw new NotSupportedException();
 }
