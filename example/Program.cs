@@ -8,7 +8,7 @@ using System.Linq;
 using Extensibility;
 using Microsoft.Office.Core;
 
-static class Program
+public static class Program
 {
     static int Main(string[] args)
     {
@@ -24,39 +24,17 @@ static class Program
         int click = Array.IndexOf(args, "--click");
         string[] documents = args.Skip(1).Take((click < 0 ? args.Length : click) - 1).ToArray();
         string[] buttons = args.Skip(click < 0 ? args.Length : click + 1).ToArray();
-        object application;
-        CommandBars commandBars;
-        switch (args.FirstOrDefault())
+        dynamic application = StartOffice(args.FirstOrDefault(), documents);
+        if (application == null)
         {
-            case "word":
-                Microsoft.Office.Interop.Word.Application word = new Microsoft.Office.Interop.Word.Application();
-                Array.ForEach(documents, document => word.Documents.Open(document));
-                application = word;
-                commandBars = word.CommandBars;
-                break;
-            case "excel":
-                Microsoft.Office.Interop.Excel.Application excel = new Microsoft.Office.Interop.Excel.Application();
-                Array.ForEach(documents, document => excel.Workbooks.Open(document));
-                application = excel;
-                commandBars = excel.CommandBars;
-                break;
-            case "powerpoint":
-                Microsoft.Office.Interop.PowerPoint.Application powerPoint = new Microsoft.Office.Interop.PowerPoint.Application();
-                Array.ForEach(documents, document => powerPoint.Presentations.Open(document));
-                application = powerPoint;
-                commandBars = powerPoint.CommandBars;
-                break;
-            default:
-                Console.Error.WriteLine("usage: Example.exe word|excel|powerpoint [DOCUMENT...] [--click BUTTON...]\n" +
-                    "       Example.exe setup URL");
-                return 2;
+            Console.Error.WriteLine("usage: Example.exe word|excel|powerpoint [DOCUMENT...] [--click BUTTON...]\n" +
+                "       Example.exe setup URL");
+            return 2;
         }
 
-        IDTExtensibility2 addIn = new MyAddin1.Connect();
-        Array custom = new object[0];
-        addIn.OnConnection(application, ext_ConnectMode.ext_cm_Startup, addIn, ref custom);
+        ConnectAddIn(application);
 
-        CommandBar toolbar = commandBars["Black Ice P2E Toolbar"];
+        CommandBar toolbar = application.CommandBars["Black Ice P2E Toolbar"];
         Console.WriteLine(toolbar.Name + ":");
         foreach (CommandBarControl control in toolbar.Controls)
             Console.WriteLine("  " + control.Caption);
@@ -66,5 +44,36 @@ static class Program
             ((CommandBarButton)toolbar.Controls[caption]).Execute();
         }
         return 0;
+    }
+
+    // Starts the Office stand-in named host with the documents open, the last one active; null for another name.
+    public static dynamic StartOffice(string host, string[] documents)
+    {
+        switch (host)
+        {
+            case "word":
+                Microsoft.Office.Interop.Word.Application word = new Microsoft.Office.Interop.Word.Application();
+                Array.ForEach(documents, document => word.Documents.Open(document));
+                return word;
+            case "excel":
+                Microsoft.Office.Interop.Excel.Application excel = new Microsoft.Office.Interop.Excel.Application();
+                Array.ForEach(documents, document => excel.Workbooks.Open(document));
+                return excel;
+            case "powerpoint":
+                Microsoft.Office.Interop.PowerPoint.Application powerPoint = new Microsoft.Office.Interop.PowerPoint.Application();
+                Array.ForEach(documents, document => powerPoint.Presentations.Open(document));
+                return powerPoint;
+            default:
+                return null;
+        }
+    }
+
+    // Loads the add-in into the host application, as Office does.
+    public static MyAddin1.Connect ConnectAddIn(object application)
+    {
+        IDTExtensibility2 addIn = new MyAddin1.Connect();
+        Array custom = new object[0];
+        addIn.OnConnection(application, ext_ConnectMode.ext_cm_Startup, addIn, ref custom);
+        return (MyAddin1.Connect)addIn;
     }
 }

@@ -10,10 +10,10 @@ public class ConnectTests
     [InlineData("powerpoint")]
     public void ConnectingPutsTheToolbarWithItsThreeButtonsAndReusesThemOnTheNextConnection(string host)
     {
-        dynamic application = Helpers.Host(host);
+        dynamic application = Program.StartOffice(host, new string[0]);
 
-        Helpers.Connect(application);
-        Helpers.Connect(application);
+        Program.ConnectAddIn(application);
+        Program.ConnectAddIn(application);
 
         CommandBar toolbar = application.CommandBars["Black Ice P2E Toolbar"];
         Assert.True(toolbar.Visible);

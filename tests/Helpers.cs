@@ -14,35 +14,6 @@ static class Helpers
     public const string P2EPrinter = "Print2Email";
     public const string UserPrinter = "UserPrinter";
 
-    // Starts the Office stand-in named host with the named documents open, the last one active.
-    public static dynamic Host(string host, params string[] documents)
-    {
-        switch (host)
-        {
-            case "word":
-                var word = new Microsoft.Office.Interop.Word.Application();
-                Array.ForEach(documents, document => word.Documents.Open(document));
-                return word;
-            case "excel":
-                var excel = new Microsoft.Office.Interop.Excel.Application();
-                Array.ForEach(documents, document => excel.Workbooks.Open(document));
-                return excel;
-            default:
-                var powerPoint = new Microsoft.Office.Interop.PowerPoint.Application();
-                Array.ForEach(documents, document => powerPoint.Presentations.Open(document));
-                return powerPoint;
-        }
-    }
-
-    // Connects a new add-in to the host, as Office does.
-    public static MyAddin1.Connect Connect(object application)
-    {
-        Extensibility.IDTExtensibility2 addIn = new MyAddin1.Connect();
-        Array custom = new object[0];
-        addIn.OnConnection(application, Extensibility.ext_ConnectMode.ext_cm_Startup, addIn, ref custom);
-        return (MyAddin1.Connect)addIn;
-    }
-
     public static object Call(object target, string method, params object[] args)
     {
         return target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)

@@ -8,8 +8,8 @@ public class PrintTests
     [Fact]
     public void PrintButtonWithoutLicenceSaysNotRegisteredAndPrintsNothing()
     {
-        dynamic word = Helpers.Host("word", "report.docx");
-        Helpers.Connect(word);
+        dynamic word = Program.StartOffice("word", new[] { "report.docx" });
+        Program.ConnectAddIn(word);
         CommandBar toolbar = word.CommandBars["Black Ice P2E Toolbar"];
         var print = (CommandBarButton)toolbar.Controls["Print with Print2Email Server"];
 
@@ -26,8 +26,8 @@ public class PrintTests
     [InlineData("powerpoint", "PrintPowerPointDocument")]
     public void PrintsTheActiveDocumentOnThePrint2EmailPrinterAndPutsTheUsersPrinterBack(string host, string print)
     {
-        dynamic application = Helpers.Host(host, "first.doc", "active.doc");
-        MyAddin1.Connect addIn = Helpers.Connect(application);
+        dynamic application = Program.StartOffice(host, new[] { "first.doc", "active.doc" });
+        MyAddin1.Connect addIn = Program.ConnectAddIn(application);
 
         string output = Helpers.Output(() => Helpers.Call(addIn, print));
 
