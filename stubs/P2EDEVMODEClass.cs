@@ -16,7 +16,7 @@ namespace P2EDEVMODELib
 
         public int LoadBlackIceDEVMODE(string printerName)
         {
-            if (!PrinterSettings.InstalledPrinters.Cast<string>().Contains(printerName))
+            if (!IsInstalled(printerName))
                 return 0;
             handles[++lastHandle] = Settings.Select(setting =>
                 (int)(Registry.GetValue(PrintersKey + printerName, setting, 0) ?? 0)).ToArray();
@@ -25,12 +25,15 @@ namespace P2EDEVMODELib
 
         public int SaveBlackIceDEVMODE(string printerName, int handle)
         {
-            if (!handles.ContainsKey(handle) || !PrinterSettings.InstalledPrinters.Cast<string>().Contains(printerName))
+            if (!handles.ContainsKey(handle) || !IsInstalled(printerName))
                 return 0;
             for (int i = 0; i < Settings.Length; i++)
                 Registry.SetValue(PrintersKey + printerName, Settings[i], handles[handle][i], RegistryValueKind.DWord);
             return 1;
         }
+
+        private static bool IsInstalled(string printerName) =>
+            PrinterSettings.InstalledPrinters.Cast<string>().Contains(printerName);
 
         public void ReleaseBlackIceDEVMODE(int handle) => handles.Remove(handle);
 
