@@ -15,6 +15,8 @@ namespace SetupActions {
 			System.Security.Policy.PolicyLevel policyLevel;
 			string assemblyPath;
 			assemblyPath = Context.Parameters["custassembly"];
+			// Keep the URL for Rollback and Uninstall.
+			stateSaver["custassembly"] = assemblyPath;
 			System.Collections.IEnumerator ienum = System.Security.SecurityManager.PolicyHierarchy();
 			ienum.MoveNext();
 			policyLevel = (System.Security.Policy.PolicyLevel)ienum.Current;
@@ -40,6 +42,29 @@ namespace SetupActions {
 			// Save the policy levels.
 			System.Security.SecurityManager.SavePolicy();
 			base.Install(stateSaver);
+		}
+		// Override the 'Uninstall' and 'Rollback' methods to take the FullTrust code group away again.
+		public override void Uninstall(System.Collections.IDictionary savedState) {
+			RemoveCodeGroup((string)savedState["custassembly"]);
+			base.Uninstall(savedState);
+		}
+		public override void Rollback(System.Collections.IDictionary savedState) {
+			RemoveCodeGroup((string)savedState["custassembly"]);
+			base.Rollback(savedState);
+		}
+		// Remove the OfficeAddIn code group for the URL from the User level All_Code group.
+		private void RemoveCodeGroup(string assemblyPath) {
+			System.Security.Policy.UrlMembershipCondition condition =
+				new System.Security.Policy.UrlMembershipCondition(assemblyPath);
+			System.Collections.IEnumerator ienum = System.Security.SecurityManager.PolicyHierarchy();
+			while (ienum.MoveNext()) {
+				System.Security.Policy.PolicyLevel policyLevel = (System.Security.Policy.PolicyLevel)ienum.Current;
+				if (policyLevel.Label == "User")
+					foreach (System.Security.Policy.CodeGroup group in new System.Collections.ArrayList(policyLevel.RootCodeGroup.Children))
+						if (group.Name == "OfficeAddIn" && condition.Equals(group.MembershipCondition))
+							policyLevel.RootCodeGroup.RemoveChild(group);
+			}
+			System.Security.SecurityManager.SavePolicy();
 		}
 		/// <summary>
 		/// Clean up any resources being used.
