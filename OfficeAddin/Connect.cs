@@ -122,7 +122,7 @@ namespace MyAddin1
        * 
        * Open or create the desired toolbar for the Excel App
        */
-        CommandBar AddExcelToolbar(Microsoft.Office.Interop.Excel.Application word, string toolbarName)
+        CommandBar AddExcelToolbar(Microsoft.Office.Interop.Excel.Application excel, string toolbarName)
         {
             CommandBar Toolbar = null;
             try
@@ -144,7 +144,7 @@ namespace MyAddin1
        * 
        * Open or create the desired toolbar for the PowerPoint App
        */
-        CommandBar AddPowerPointToolbar(Microsoft.Office.Interop.PowerPoint.Application word, string toolbarName)
+        CommandBar AddPowerPointToolbar(Microsoft.Office.Interop.PowerPoint.Application powerPoint, string toolbarName)
         {
             CommandBar Toolbar = null;
             try
